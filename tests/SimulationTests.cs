@@ -61,10 +61,16 @@ public class SimulationTests
     [Fact]
     public void ParticleIsPushedAndPulledAlongTheViewRayWhileAButtonIsHeldOnIt()
     {
-        var center = NewScene();
-        var particle = Place<ParticleSimulator>(0, 0, 0);
-        (particle.center, particle.g, particle.k, particle.c) = (center, 0, 0, 0);
+        // A particle at the origin with no force but the mouse's.
+        static ParticleSimulator StillParticle()
+        {
+            var center = NewScene();
+            var particle = Place<ParticleSimulator>(0, 0, 0);
+            (particle.center, particle.g, particle.k, particle.c) = (center, 0, 0, 0);
+            return particle;
+        }
 
+        var particle = StillParticle();
         // The push read in frame 1's Update gives P = 0.2 in frame 2, which moves 0.004 in frame 3.
         Mouse(0, 400, 300);
         Player.Run(3);
@@ -78,9 +84,7 @@ public class SimulationTests
         Player.Run(3);
         Near(new Vector3(0, 0, 0.08f), particle.transform.position);
 
-        center = NewScene();
-        particle = Place<ParticleSimulator>(0, 0, 0);
-        (particle.center, particle.g, particle.k, particle.c) = (center, 0, 0, 0);
+        particle = StillParticle();
         Mouse(2, 400, 300);
         Player.Run(3);
         Near(new Vector3(0, 0, -0.004f), particle.transform.position);

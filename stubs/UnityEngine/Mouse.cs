@@ -17,7 +17,7 @@ namespace UnityEngine
     public class Camera : Component
     {
         // The scene's camera: the first Camera component added.
-        public static Camera main => Player.objects.SelectMany(o => o.components).OfType<Camera>().FirstOrDefault();
+        public static Camera main => Player.Components<Camera>().FirstOrDefault();
 
         // A perspective camera at its transform's position looking along +z, with a 60 degree
         // vertical field of view, on an 800 x 600 pixel screen with (0,0) at its bottom left.

@@ -54,13 +54,15 @@ namespace UnityEngine
 
         public static void NewScene() => objects.Clear();
 
+        internal static IEnumerable<T> Components<T>() => objects.SelectMany(o => o.components).OfType<T>();
+
         // As the engine does, by reflection: Start once before a behaviour's first frame, then each
         // frame FixedUpdate on every behaviour, then Update on every behaviour.
         public static void Run(int frames)
         {
             for (int frame = 0; frame < frames; frame++)
             {
-                var behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+                var behaviours = Components<MonoBehaviour>().ToList();
                 foreach (var behaviour in behaviours.Where(b => !b.started))
                 {
                     behaviour.started = true;
