@@ -26,10 +26,10 @@ public class RigidBodyRotator : MonoBehaviour
     {
         float h = Time.fixedDeltaTime;
         // Rotation angle covered in one fixed step.
-        float m = w.magnitude * h;
-        Vector3 v = Mathf.Sin(m/2) * w.normalized;
+        float angle = w.magnitude * h;
+        Vector3 v = Mathf.Sin(angle/2) * w.normalized;
         
-        Quaternion wq_h = new Quaternion(v.x, v.y, v.z, Mathf.Cos(m/2));
+        Quaternion wq_h = new Quaternion(v.x, v.y, v.z, Mathf.Cos(angle/2));
         // Right multiplication applies the step in the object's local frame.
         q *= wq_h;
         
