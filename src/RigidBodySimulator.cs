@@ -204,8 +204,7 @@ public class RigidBodySimulator : MonoBehaviour
     // helper functions for doing quaternion math
     private Matrix4x4 RotationFromQuaternion(Quaternion q)
     {
-        Matrix4x4 R = Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
-        return R;
+        return Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
     }
 
     private Quaternion Normalize(Quaternion q)
